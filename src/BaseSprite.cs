@@ -173,6 +173,7 @@ public class BaseSprite : MonoBehaviour {
             // The snap is resolved here first. Place does nothing while GridCTile is null.
             this.Runtime.GridPosition.Start();
             this.Place(true);
+            base.StartCoroutine(this.SlowUpdate());
         }
     }
 
@@ -255,7 +256,7 @@ public class BaseSprite : MonoBehaviour {
             foreach (DragObjectMobile mobile2 in this.Runtime.GridObjects.GridObjectsInfo)
             {
                 int num3 = (int)(this.Runtime.GridPosition.Data.GridPosition.x + mobile2.GridPosition.x);
-                int num4 = (int)(this.Runtime.GridPosition.Data.GridPosition.y + mobile2.GridPosition.y);
+                int num4 = (int)(this.Runtime.GridPosition.Data.GridPosition.y - mobile2.GridPosition.y);
                 CTile tile2 = IsoManager.instance.GetCTile(num3, num4);
                 mobile2.GetComponent<DragObjectMobile>().GridObject = tile2;
                 // Footprint cells that fall off the map keep a null GridObject. PesoPathFinding

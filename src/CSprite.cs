@@ -1,0 +1,4 @@
+public class CSprite {
+    /// <summary>Whether the garden has a fountain.</summary>
+    public static bool TemFountain;
+}
