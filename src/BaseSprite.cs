@@ -249,7 +249,10 @@ public class BaseSprite : MonoBehaviour {
                     int num = (int)(this.Runtime.GridPositionBeforeMoving.GridPosition.x + mobile.GridPosition.x);
                     int num2 = (int)(this.Runtime.GridPositionBeforeMoving.GridPosition.y - mobile.GridPosition.y);
                     CTile tile = IsoManager.instance.GetCTile(num, num2);
-                    tile.GameObjectBuilt = null;
+                    if (tile != null)
+                    {
+                        tile.GameObjectBuilt = null;
+                    }
                 }
                 this.Runtime.GridPositionBeforeMoving = null;
             }
@@ -537,9 +540,9 @@ public class BaseSprite : MonoBehaviour {
     
     internal byte PesoPathFinding(int x, int y) {
         foreach (DragObjectMobile mobile in this.Runtime.GridObjects.GridObjectsInfo) {
-            // Relies on GridObject being set by Place. Returns 0 when no footprint cell sits at
-            // (x, y).
-            if (mobile.GridObject.GridPosition == new Vector2((float)x, (float)y)) {
+            // GridObject is null before Place and for a cell off the map; such cells are skipped.
+            // Returns 0 when no footprint cell sits at (x, y).
+            if ((mobile.GridObject != null) && (mobile.GridObject.GridPosition == new Vector2((float)x, (float)y))) {
                 return (byte)mobile.PathFindingWeight;
             }
         }

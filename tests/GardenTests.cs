@@ -91,6 +91,12 @@ public class GardenTests {
         Assert.Equal(new Vector2(6, 5), a.Runtime.GridPosition.Data.GridPosition);
         Assert.Equal(Tile(6, 5).transform.position, a.transform.position);
         Assert.Null(Tile(4, 6).GameObjectBuilt);
+
+        BaseSprite edge = Built("rock", 8, 0);
+        MoveTo(edge, 8, 2);
+        edge.Status = SpriteStatus.Placed;
+        Assert.Null(Tile(8, 0).GameObjectBuilt);
+        Assert.Same(edge, Tile(8, 1).GameObjectBuilt);
     }
 
     [Fact]
@@ -245,6 +251,7 @@ public class GardenTests {
         Assert.Equal(3, o.PesoPathFinding(3, 5));
         Assert.Equal(7, o.PesoPathFinding(3, 4));
         Assert.Equal(0, o.PesoPathFinding(2, 5));
+        Assert.Equal(0, Built("rock", 8, 0).PesoPathFinding(8, 1));
         Assert.True(o.FitsIn(7, 7));
         Assert.False(o.FitsIn(3, 5));
         Assert.False(o.FitsIn(-1, 7));
