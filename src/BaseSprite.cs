@@ -244,11 +244,11 @@ public class BaseSprite : MonoBehaviour {
             if (this.Runtime.GridPositionBeforeMoving != null)
             {
                 this.Runtime.GridPositionBeforeMoving.GameObjectBuilt = null;
-                foreach (DragObjectMobile mobile in this.Runtime.GridObjects.GridObjectsInfo)
+                foreach (DragObjectMobile cell in this.Runtime.GridObjects.GridObjectsInfo)
                 {
-                    int num = (int)(this.Runtime.GridPositionBeforeMoving.GridPosition.x + mobile.GridPosition.x);
-                    int num2 = (int)(this.Runtime.GridPositionBeforeMoving.GridPosition.y - mobile.GridPosition.y);
-                    CTile tile = IsoManager.instance.GetCTile(num, num2);
+                    int x = (int)(this.Runtime.GridPositionBeforeMoving.GridPosition.x + cell.GridPosition.x);
+                    int y = (int)(this.Runtime.GridPositionBeforeMoving.GridPosition.y - cell.GridPosition.y);
+                    CTile tile = IsoManager.instance.GetCTile(x, y);
                     if (tile != null)
                     {
                         tile.GameObjectBuilt = null;
@@ -256,17 +256,17 @@ public class BaseSprite : MonoBehaviour {
                 }
                 this.Runtime.GridPositionBeforeMoving = null;
             }
-            foreach (DragObjectMobile mobile2 in this.Runtime.GridObjects.GridObjectsInfo)
+            foreach (DragObjectMobile cell in this.Runtime.GridObjects.GridObjectsInfo)
             {
-                int num3 = (int)(this.Runtime.GridPosition.Data.GridPosition.x + mobile2.GridPosition.x);
-                int num4 = (int)(this.Runtime.GridPosition.Data.GridPosition.y - mobile2.GridPosition.y);
-                CTile tile2 = IsoManager.instance.GetCTile(num3, num4);
-                mobile2.GetComponent<DragObjectMobile>().GridObject = tile2;
+                int x = (int)(this.Runtime.GridPosition.Data.GridPosition.x + cell.GridPosition.x);
+                int y = (int)(this.Runtime.GridPosition.Data.GridPosition.y - cell.GridPosition.y);
+                CTile tile = IsoManager.instance.GetCTile(x, y);
+                cell.GetComponent<DragObjectMobile>().GridObject = tile;
                 // Footprint cells that fall off the map keep a null GridObject. PesoPathFinding
                 // then compares against that.
-                if (tile2 != null)
+                if (tile != null)
                 {
-                    tile2.GameObjectBuilt = this;
+                    tile.GameObjectBuilt = this;
                 }
             }
         }
@@ -467,15 +467,15 @@ public class BaseSprite : MonoBehaviour {
     public bool IsBlocked() {
         // Bridges follow their own rule: every cell must lie on an unlocked pathway whose sprite
         // name contains "p", and no other object may be built there.
-        bool flag = (this.MyName == "bridge1") || (this.MyName == "bridge2");
+        bool isBridge = (this.MyName == "bridge1") || (this.MyName == "bridge2");
         // Cleared first so an earlier blocked result cannot linger. Place relies on this field.
         this.Runtime.Blocked = false;
         if (this.Runtime.GridObjects != null) {
-            foreach (DragObjectMobile mobile in this.Runtime.GridObjects.GridObjectsInfo) {
-                int num = (int)(this.Runtime.GridPosition.Data.GridPosition.x + mobile.GridPosition.x);
-                int num2 = (int)(this.Runtime.GridPosition.Data.GridPosition.y - mobile.GridPosition.y);
-                CTile tile = IsoManager.instance.GetCTile(num, num2);
-                if (flag) {
+            foreach (DragObjectMobile cell in this.Runtime.GridObjects.GridObjectsInfo) {
+                int x = (int)(this.Runtime.GridPosition.Data.GridPosition.x + cell.GridPosition.x);
+                int y = (int)(this.Runtime.GridPosition.Data.GridPosition.y - cell.GridPosition.y);
+                CTile tile = IsoManager.instance.GetCTile(x, y);
+                if (isBridge) {
                     if (((tile == null) || (tile.PathWay == null)) || (!tile.PathWay.SpriteName.Contains("p") || tile.Locked)) {
                         this.Runtime.Blocked = true;
                         return this.Runtime.Blocked;
@@ -539,11 +539,11 @@ public class BaseSprite : MonoBehaviour {
     }
     
     internal byte PesoPathFinding(int x, int y) {
-        foreach (DragObjectMobile mobile in this.Runtime.GridObjects.GridObjectsInfo) {
+        foreach (DragObjectMobile cell in this.Runtime.GridObjects.GridObjectsInfo) {
             // GridObject is null before Place and for a cell off the map; such cells are skipped.
             // Returns 0 when no footprint cell sits at (x, y).
-            if ((mobile.GridObject != null) && (mobile.GridObject.GridPosition == new Vector2((float)x, (float)y))) {
-                return (byte)mobile.PathFindingWeight;
+            if ((cell.GridObject != null) && (cell.GridObject.GridPosition == new Vector2((float)x, (float)y))) {
+                return (byte)cell.PathFindingWeight;
             }
         }
         return 0;
@@ -731,14 +731,14 @@ public class BaseSprite : MonoBehaviour {
         }
         this.GardenerWorkingOnIt = null;
         XP_win.SpawnXP(base.gameObject.transform.position, this.Information.XPonBuy);
-        ParticleSystem component = ((GameObject) UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Garden/Particles/Building_Completed"))).GetComponent<ParticleSystem>();
+        ParticleSystem particles = ((GameObject) UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Garden/Particles/Building_Completed"))).GetComponent<ParticleSystem>();
         // The particles are placed at a fixed height of 60 above the object's x/z position.
-        component.transform.position = new Vector3(base.gameObject.transform.position.x, 60f, base.gameObject.transform.position.z);
-        component.Play();
+        particles.transform.position = new Vector3(base.gameObject.transform.position.x, 60f, base.gameObject.transform.position.z);
+        particles.Play();
         // 0x1356 is 4950, which draws above the 4000 used for footprint tiles.
-        component.GetComponent<Renderer>().sortingOrder = 0x1356;
+        particles.GetComponent<Renderer>().sortingOrder = 0x1356;
         // The particle object is removed 2.5 s after its particle lifetime.
-        UnityEngine.Object.Destroy(component.gameObject, component.startLifetime + 2.5f);
+        UnityEngine.Object.Destroy(particles.gameObject, particles.startLifetime + 2.5f);
         MasterAudio.PlaySound("releasing_worker", 1f, null, 0f, null, false, false);
     }
 }
