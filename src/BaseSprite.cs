@@ -157,8 +157,7 @@ public class BaseSprite : MonoBehaviour {
         if (!this.referenceSprite && this.Information.Selectable)
         {
             this.tileCount = this.Runtime.GridObjects.GridObjects.Count;
-            CBuildProgressBar component = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Interface/ProgressBar"))).GetComponent<CBuildProgressBar>();
-            this.myTK2DProgressBar = component;
+            this.myTK2DProgressBar = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Interface/ProgressBar"))).GetComponent<CBuildProgressBar>();
             this.myTK2DProgressBar.gameObject.SetActive(false);
             this.myTK2DProgressBar.transform.parent = base.transform;
             this.myTK2DProgressBar.transform.localPosition = new Vector3(0f, 220f, 0f);
@@ -197,7 +196,7 @@ public class BaseSprite : MonoBehaviour {
     {
         // Taps go on when nothing was picked, or when the picked object is a direct child of this
         // object.
-        if ((gesture.pickObject == null) || !(gesture.pickObject.transform.parent != base.gameObject.transform))
+        if ((gesture.pickObject == null) || (gesture.pickObject.transform.parent == base.gameObject.transform))
         {
             if (this.CanSelectNow() && ((this.Runtime.GridPosition != null) && (this.Runtime.GridPosition.GridCTile != null)))
             {
@@ -300,7 +299,7 @@ public class BaseSprite : MonoBehaviour {
             {
                 // Columns further left and rows further down draw on top. For example, x=3, y=10
                 // gives (25-3)*100 + 10*2 = 2220. A column above 25 gives a negative order.
-                this.Runtime.myTK2DFrontSprite.SortingOrder = ((0x19 - ((int)this.Runtime.GridPosition.Data.GridPosition.x)) * 0x64) + (((int)this.Runtime.GridPosition.Data.GridPosition.y) * 2);
+                this.Runtime.myTK2DFrontSprite.SortingOrder = ((25 - ((int)this.Runtime.GridPosition.Data.GridPosition.x)) * 100) + (((int)this.Runtime.GridPosition.Data.GridPosition.y) * 2);
                 if (this.Information.FrontLayerSprite != null)
                 {
                     this.Information.FrontLayerSprite.scale = this.Runtime.myTK2DFrontSprite.scale;
@@ -542,7 +541,7 @@ public class BaseSprite : MonoBehaviour {
         foreach (DragObjectMobile cell in this.Runtime.GridObjects.GridObjectsInfo) {
             // GridObject is null before Place and for a cell off the map; such cells are skipped.
             // Returns 0 when no footprint cell sits at (x, y).
-            if ((cell.GridObject != null) && (cell.GridObject.GridPosition == new Vector2((float)x, (float)y))) {
+            if ((cell.GridObject != null) && (cell.GridObject.GridPosition == new Vector2(x, y))) {
                 return (byte)cell.PathFindingWeight;
             }
         }
@@ -660,14 +659,14 @@ public class BaseSprite : MonoBehaviour {
                 this.Runtime.myTK2DFrontSprite.SetSprite(this.Information.FlipSpriteX);
             }
             else {
-                this.Runtime.PulseSprite.OriginalScale = new Vector3((-Mathf.Abs(this.Runtime.PulseSprite.OriginalScale.x)), this.Runtime.PulseSprite.OriginalScale.y, this.Runtime.PulseSprite.OriginalScale.z);
+                this.Runtime.PulseSprite.OriginalScale = new Vector3(-Mathf.Abs(this.Runtime.PulseSprite.OriginalScale.x), this.Runtime.PulseSprite.OriginalScale.y, this.Runtime.PulseSprite.OriginalScale.z);
             }
         }
         else if (this.Information.FlipSpriteX != string.Empty) {
             this.Runtime.myTK2DFrontSprite.SetSprite(this.MyName);
         }
         else {
-            this.Runtime.PulseSprite.OriginalScale = new Vector3((float)Mathf.Abs(this.Runtime.PulseSprite.OriginalScale.x), this.Runtime.PulseSprite.OriginalScale.y, this.Runtime.PulseSprite.OriginalScale.z);
+            this.Runtime.PulseSprite.OriginalScale = new Vector3(Mathf.Abs(this.Runtime.PulseSprite.OriginalScale.x), this.Runtime.PulseSprite.OriginalScale.y, this.Runtime.PulseSprite.OriginalScale.z);
         }
         // ResetScaleAndColor is what applies the new OriginalScale.
         if (this.Runtime.PulseSprite) {
@@ -735,8 +734,8 @@ public class BaseSprite : MonoBehaviour {
         // The particles are placed at a fixed height of 60 above the object's x/z position.
         particles.transform.position = new Vector3(base.gameObject.transform.position.x, 60f, base.gameObject.transform.position.z);
         particles.Play();
-        // 0x1356 is 4950, which draws above the 4000 used for footprint tiles.
-        particles.GetComponent<Renderer>().sortingOrder = 0x1356;
+        // 4950 draws above the 4000 used for footprint tiles.
+        particles.GetComponent<Renderer>().sortingOrder = 4950;
         // The particle object is removed 2.5 s after its particle lifetime.
         UnityEngine.Object.Destroy(particles.gameObject, particles.startLifetime + 2.5f);
         MasterAudio.PlaySound("releasing_worker", 1f, null, 0f, null, false, false);
