@@ -137,19 +137,13 @@ public class BaseSprite : MonoBehaviour {
         foreach (Renderer renderer in base.GetComponentsInChildren<Renderer>())
         {
             string name = renderer.gameObject.name;
-            if (name != null)
+            if (name == "01Sprite")
             {
-                if (!(name == "01Sprite"))
-                {
-                    if (name == "02Base")
-                    {
-                        this.myBaseSprite = renderer.gameObject;
-                    }
-                }
-                else
-                {
-                    this.Runtime.myTK2DFrontSprite = renderer.gameObject.GetComponent<tk2dSprite>();
-                }
+                this.Runtime.myTK2DFrontSprite = renderer.gameObject.GetComponent<tk2dSprite>();
+            }
+            else if (name == "02Base")
+            {
+                this.myBaseSprite = renderer.gameObject;
             }
         }
         // Only non-reference, selectable objects get a progress bar. Update, Place and the removal
