@@ -708,12 +708,12 @@ public class BaseSprite : MonoBehaviour {
 
     public void PlayFluffSFX() {
         if (this.Information.SFXSelected != string.Empty) {
-            MasterAudio.PlaySound(this.Information.SFXSelected, 1f, null, 0f, null, false, false);
+            MasterAudio.PlaySound(this.Information.SFXSelected);
         }
         else {
             // Random.Range with ints excludes the upper bound, so this picks Gardening_Fluff1 to
             // Gardening_Fluff5.
-            MasterAudio.PlaySound("Gardening_Fluff" + UnityEngine.Random.Range(1, 6).ToString(), 1f, null, 0f, null, false, false);
+            MasterAudio.PlaySound("Gardening_Fluff" + UnityEngine.Random.Range(1, 6));
         }
     }
 
@@ -732,6 +732,6 @@ public class BaseSprite : MonoBehaviour {
         particles.GetComponent<Renderer>().sortingOrder = 4950;
         // The particle object is removed 2.5 s after its particle lifetime.
         UnityEngine.Object.Destroy(particles.gameObject, particles.startLifetime + 2.5f);
-        MasterAudio.PlaySound("releasing_worker", 1f, null, 0f, null, false, false);
+        MasterAudio.PlaySound("releasing_worker");
     }
 }
